@@ -14,7 +14,7 @@ typedef struct {
 
 typedef struct {
     TouchPoint last[2]; /* the stroke's last two points, older first */
-    int points;         /* points in the stroke, counted up to 2; 0 when there is no stroke */
+    int drawing;        /* 1 from began to ended, when the stroke holds at least one point */
     double duration;    /* ms */
 } Predictor;
 
@@ -78,7 +78,7 @@ int InkPredictorOnInkBegan(void *handle, void *point)
 {
     Predictor *predictor = handle;
     predictor->last[1] = *(TouchPoint *)point;
-    predictor->points = 1;
+    predictor->drawing = 1;
     return 1;
 }
 
@@ -86,11 +86,10 @@ unsigned int InkPredictorOnInkMoved(void *handle, void *point, float *output_buf
                                     unsigned int output_buffer_len)
 {
     Predictor *predictor = handle;
-    if (predictor->points == 0)
+    if (!predictor->drawing)
         return 0;
     predictor->last[0] = predictor->last[1];
     predictor->last[1] = *(TouchPoint *)point;
-    predictor->points = 2;
 
     const TouchPoint *p0 = &predictor->last[0], *p1 = &predictor->last[1];
     int64_t dt = p1->timestamp - p0->timestamp;
@@ -109,7 +108,7 @@ unsigned int InkPredictorOnInkMoved(void *handle, void *point, float *output_buf
 int InkPredictorOnInkEnded(void *handle, void *point)
 {
     (void)point;
-    ((Predictor *)handle)->points = 0;
+    ((Predictor *)handle)->drawing = 0;
     return 1;
 }
 
