@@ -95,7 +95,7 @@ namespace Prediction
 			{
 				// Ticks are 100 ns units, so dividing by 10,000 gives milliseconds; 25,000 ticks
 				// become 2 ms.
-				timestamp = DateTimeOffset.Now.Ticks/10000;
+				timestamp = DateTimeOffset.Now.Ticks/TimeSpan.TicksPerMillisecond;
 			}
 			TouchPointAllocator.getInstance().set(touch_point_,timestamp,x,y,pressure,areaMajor,areaMinor);
 			InkPredictorOnInkBegan(instance_,touch_point_);
@@ -109,7 +109,7 @@ namespace Prediction
 			}
 			if (timestamp < 0)
 			{
-				timestamp = DateTimeOffset.Now.Ticks / 10000;
+				timestamp = DateTimeOffset.Now.Ticks / TimeSpan.TicksPerMillisecond;
 			}
 
 			TouchPointAllocator.getInstance().set(touch_point_, timestamp, x, y, pressure, areaMajor, areaMinor);
@@ -144,7 +144,7 @@ namespace Prediction
 			}
 			if (timestamp < 0)
 			{
-				timestamp = DateTimeOffset.Now.Ticks / 10000;
+				timestamp = DateTimeOffset.Now.Ticks / TimeSpan.TicksPerMillisecond;
 			}
 
 			TouchPointAllocator.getInstance().set(touch_point_, timestamp, x, y, pressure, areaMajor, areaMinor);
