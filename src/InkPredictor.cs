@@ -127,9 +127,7 @@ namespace Prediction
 			{
 				
 				// Point i occupies floats 2i and 2i+1; point 3 reads indices 6 and 7.
-				float px = output_buffer_[i * 2];
-				float py = output_buffer_[i * 2 + 1];
-				ret[i] = new PointF(px,py);
+				ret[i] = new PointF(output_buffer_[i * 2], output_buffer_[i * 2 + 1]);
 			}
 
 			return ret;
